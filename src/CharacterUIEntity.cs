@@ -1,4 +1,3 @@
-using Messages;
 using Pixelplacement;
 using PixelStarships.PetEntities;
 using System;

@@ -163,6 +163,10 @@ namespace PixelStarships
     [Serializable]
     public class PSServerMessage : PSObject
     {
+        public PSServerMessage() : this("An error has occurred.")
+        {
+        }
+
         /// <summary>
         /// Without an argument, the message falls back to a generic error text.
         /// </summary>

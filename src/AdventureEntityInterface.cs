@@ -1,0 +1,6 @@
+namespace PixelStarships
+{
+    public interface AdventureEntityInterface
+    {
+    }
+}

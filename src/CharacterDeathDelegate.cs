@@ -1,0 +1,4 @@
+namespace PixelStarships
+{
+    public delegate void CharacterDeathDelegate(CharacterAdventureEntity character);
+}

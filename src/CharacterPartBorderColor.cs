@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum CharacterPartBorderColor
+    {
+        None, Green, Red, Yellow, DarkGreen, DarkGrey
+    }
+}

@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum CharacterStatus
+    {
+        Stand, Move, Lift, Attack, Action
+    }
+}

@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum CurrencyType
+    {
+        Starbux, Mineral, Gas
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace PixelStarships
+{
+    public class GameEntity : MonoBehaviour
+    {
+        public GameEntityType gameEntityType;
+
+        public virtual int Id => GetInstanceID();
+    }
+}

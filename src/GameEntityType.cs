@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum GameEntityType
+    {
+        Character, AdventureCharacter
+    }
+}

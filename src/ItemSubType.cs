@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum ItemSubType
+    {
+        None, EquipmentHead, EquipmentBody, EquipmentLeg, EquipmentWeapon, EquipmentAccessory, EquipmentPet
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace PixelStarships
+{
+    [Serializable]
+    [XmlRoot("Ship")]
+    public class PSMainShip : PSShip
+    {
+        public List<PSMainCharacter> PSMainCharacters = new List<PSMainCharacter>();
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Xml.Serialization;
+
+namespace PixelStarships
+{
+    [Serializable]
+    [XmlRoot("User")]
+    public class PSUser : PSObject
+    {
+        [XmlAttribute] public int UserId { get; set; }
+        /// <summary>
+        /// Ids of the promotions the user has activated, comma separated.
+        /// </summary>
+        [XmlAttribute] public string ActivatedPromotions { get; set; } = string.Empty;
+        [XmlAttribute] public int PurchaseRewardPoints { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum PromotionType
+    {
+        None, FirstPurchase, Bundle
+    }
+}

@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum Rarity
+    {
+        Common, Elite, Unique, Epic, Hero, Special, Legendary
+    }
+}

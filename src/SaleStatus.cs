@@ -1,0 +1,7 @@
+namespace PixelStarships
+{
+    public enum SaleStatus
+    {
+        Unknown, OnSale, Sold, Cancelled
+    }
+}

@@ -1,0 +1,6 @@
+namespace PixelStarships
+{
+    public class SingletonManager<T> : Singleton<T> where T : class, new()
+    {
+    }
+}

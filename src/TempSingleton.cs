@@ -1,0 +1,6 @@
+namespace PixelStarships
+{
+    public class TempSingleton<T> : Singleton<T> where T : class, new()
+    {
+    }
+}
