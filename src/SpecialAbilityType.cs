@@ -2,6 +2,6 @@ namespace PixelStarships
 {
     public enum SpecialAbilityType
     {
-        None
+        None, Heal, Freeze, Fire
     }
 }
