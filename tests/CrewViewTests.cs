@@ -154,6 +154,8 @@ namespace PixelStarships.Tests
             view.TintToWhite(true);
             Frames(5);
             Assert.True(view.parts[2].GetComponent<CanvasGroup>().alpha < 1f);
+            view.parts[1].GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.2f);
+            view.parts[1].border.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.2f);
             view.TintToWhite(false);
             Assert.All(view.parts, part => Assert.Equal((1f, Color.black), (part.GetComponent<Image>().color.a, part.border.GetComponent<Image>().color)));
 

@@ -64,16 +64,19 @@ namespace PixelStarships.Tests
             Frames(1);
             Assert.Equal(CharacterStatus.Move, crew.Character.characterStatus);
             Assert.Equal("sprite7", crew.parts[2].GetComponent<Image>().sprite.name);
-            Frames(30);
-            Vector3 target = crew.transform.position + new Vector3(0f, -Grid.GRID_WIDTH / 2f, 0f);
-            Assert.True((pet.transform.position - target).x * (pet.transform.position - target).x < 1f);
 
             crew.StopWander();
-            Assert.Equal(CharacterStatus.Stand, crew.Character.characterStatus);
+            Assert.Equal((CharacterStatus.Stand, PetEntity.AnimationState.Instant), (crew.Character.characterStatus, crew.petEntity.animationState));
             crew.transform.position = new Vector3(-40f, 0f, 0f);
             Frames(1);
-            Assert.Equal(PetEntity.AnimationState.Instant, crew.petEntity.animationState);
             Assert.Equal(new Vector3(-40f, -Grid.GRID_WIDTH / 2f, 0f), pet.transform.position);
+
+            crew.BeginWander();
+            crew.wander = false;
+            crew.transform.position = new Vector3(60f, 0f, 0f);
+            Assert.Equal(PetEntity.AnimationState.Follow, crew.petEntity.animationState);
+            Frames(1);
+            Assert.Equal(new Vector3(-36f, -Grid.GRID_WIDTH / 2f, 0f), pet.transform.position);
         }
     }
 }
