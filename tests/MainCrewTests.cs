@@ -61,7 +61,6 @@ namespace PixelStarships.Tests
             Assert.Equal(PetEntity.AnimationState.Follow, crew.petEntity.animationState);
 
             crew.BeginWander();
-            Frames(1);
             Assert.Equal(CharacterStatus.Move, crew.Character.characterStatus);
             Assert.Equal("sprite7", crew.parts[2].GetComponent<Image>().sprite.name);
 

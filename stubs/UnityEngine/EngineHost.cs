@@ -20,7 +20,6 @@ namespace UnityEngine
             frameCount++;
             time += deltaTime;
             Time.deltaTime = deltaTime;
-            Time.time = (float)time;
             List<MonoBehaviour> behaviours = scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             bool Live(MonoBehaviour b) => b && b.enabled && b.go.activeInHierarchy;
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))

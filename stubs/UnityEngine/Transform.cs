@@ -101,7 +101,7 @@ namespace UnityEngine
                 return Vector3.zero;
             }
             Rect box = area.rect;
-            Vector2 anchor = (anchorMin + anchorMax) / 2f;
+            var anchor = new Vector2((anchorMin.x + anchorMax.x) / 2f, (anchorMin.y + anchorMax.y) / 2f);
             return new Vector3(box.x + anchor.x * box.width, box.y + anchor.y * box.height, 0f);
         }
     }
