@@ -14,16 +14,20 @@ namespace PixelStarships
         public PSAnimation anim;
         public bool resizeToFrames;
         public Action finishAction;
+        private Coroutine frameRoutine;
 
         public void PlayAnimation(bool loop, bool destroyOnFinish = false)
         {
             StopAnimation();
-            StartCoroutine(AnimateFrames(loop, destroyOnFinish));
+            frameRoutine = StartCoroutine(AnimateFrames(loop, destroyOnFinish));
         }
 
         public void StopAnimation()
         {
-            StopCoroutine("AnimateFrames");
+            if (frameRoutine != null)
+            {
+                StopCoroutine(frameRoutine);
+            }
         }
 
         private IEnumerator AnimateFrames(bool loop, bool destroyOnFinish)

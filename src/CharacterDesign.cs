@@ -8,7 +8,6 @@ namespace PixelStarships
     public class CharacterDesign : PSObject
     {
         [XmlAttribute] public int CharacterDesignId { get; set; }
-        [XmlAttribute] public string CharacterDesignName { get; set; }
         [XmlAttribute] public Rarity Rarity { get; set; }
         [XmlAttribute] public int MaxCharacterLevel { get; set; }
         [XmlAttribute] public SpecialAbilityType SpecialAbilityType { get; set; }

@@ -55,6 +55,9 @@ namespace PixelStarships
         protected bool _showHp;
         protected int _pauseCount;
         protected PSCharacter _psCharacter;
+        private Coroutine wanderRoutine;
+        private Coroutine levelUpGlow;
+        private Coroutine notificationTimer;
 
         public CharacterEntity(bool showHp)
         {
@@ -232,7 +235,6 @@ namespace PixelStarships
         public void CloseStatsPanel()
         {
             showingStatsPanel = false;
-            StopCoroutine("HoldTimer");
             MainSceneUIManager uiManager = TempSingleton<MainSceneUIManager>.Instance;
             if (uiManager.statsPanelCharacter == Character)
             {
@@ -270,13 +272,16 @@ namespace PixelStarships
 
         public virtual void BeginWander()
         {
-            StartCoroutine(BeginWanderCoroutine());
+            wanderRoutine = StartCoroutine(BeginWanderCoroutine());
         }
 
         public virtual void StopWander()
         {
             wander = false;
-            StopCoroutine("BeginWanderCoroutine");
+            if (wanderRoutine != null)
+            {
+                StopCoroutine(wanderRoutine);
+            }
             SetLegsToIdle();
         }
 
@@ -381,10 +386,13 @@ namespace PixelStarships
         public void SetLevelUpIconState(bool state)
         {
             levelUpIcon.SetActive(state);
-            StopCoroutine("AnimateLevelUpReady");
+            if (levelUpGlow != null)
+            {
+                StopCoroutine(levelUpGlow);
+            }
             if (state)
             {
-                StartCoroutine(AnimateLevelUpReady());
+                levelUpGlow = StartCoroutine(AnimateLevelUpReady());
             }
         }
 
@@ -425,7 +433,6 @@ namespace PixelStarships
                 parts[i].PSCharacterPart = Character.parts[i];
                 parts[i].ShowStandard();
                 parts[i].subPart.SetActive(false);
-                parts[i].wieldItem.SetActive(false);
             }
             accessory.SetActive(false);
             pet?.SetActive(false);
@@ -488,7 +495,7 @@ namespace PixelStarships
         {
             notification.SetActive(true);
             SetNotificationIcon(SingletonManager<SpriteManager>.Instance.GetSpriteByKey("CharacterEmojiEGG"));
-            StartCoroutine(NotificationTimer(Character.AvailableDate, MergeTimerExpired));
+            notificationTimer = StartCoroutine(NotificationTimer(Character.AvailableDate, MergeTimerExpired));
         }
 
         public void MergeTimerExpired()
@@ -502,7 +509,7 @@ namespace PixelStarships
         {
             notification.SetActive(true);
             SetNotificationIcon(SingletonManager<SpriteManager>.Instance.GetSpriteByKey("DonatedCrewIcon"));
-            StartCoroutine(NotificationTimer(Character.DeploymentEndDate, ForceDonationExpire));
+            notificationTimer = StartCoroutine(NotificationTimer(Character.DeploymentEndDate, ForceDonationExpire));
         }
 
         /// <summary>
@@ -510,7 +517,10 @@ namespace PixelStarships
         /// </summary>
         public void ForceDonationExpire()
         {
-            StopCoroutine("NotificationTimer");
+            if (notificationTimer != null)
+            {
+                StopCoroutine(notificationTimer);
+            }
             notification.SetActive(false);
             Character.DeploymentEndDate = Singleton<SharedManager>.Instance.CurrentTime();
             if (Character.IsDonated)

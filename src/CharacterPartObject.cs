@@ -25,6 +25,7 @@ namespace PixelStarships
         public void ShowStandard()
         {
             Show(PSCharacterPart.StandardSprite, PSCharacterPart.StandardBorderSprite);
+            wieldItem.SetActive(false);
         }
 
         public void ShowWalk()

@@ -8,7 +8,6 @@ namespace PixelStarships
     [XmlRoot("Battle")]
     public class PSBattle : PSObject
     {
-        [XmlAttribute] public int BattleId { get; set; }
         [XmlAttribute] public int RandomSeed { get; set; }
 
         public List<PSShip> Ships = new List<PSShip>();

@@ -9,8 +9,5 @@ namespace PixelStarships
     {
         [XmlAttribute] public int ItemId { get; set; }
         [XmlAttribute] public int ItemDesignId { get; set; }
-
-        [XmlIgnore]
-        public ItemDesign ItemDesign => SingletonManager<ItemManager>.Instance.GetItemDesignByID(ItemDesignId);
     }
 }

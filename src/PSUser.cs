@@ -7,7 +7,6 @@ namespace PixelStarships
     [XmlRoot("User")]
     public class PSUser : PSObject
     {
-        [XmlAttribute] public int UserId { get; set; }
         /// <summary>
         /// Ids of the promotions the user has activated, comma separated.
         /// </summary>

@@ -7,7 +7,6 @@ namespace PixelStarships
     [XmlRoot("ShipDesign")]
     public class ShipDesign : PSObject
     {
-        [XmlAttribute] public int ShipDesignId { get; set; }
         [XmlAttribute] public int ShipLevel { get; set; }
     }
 }

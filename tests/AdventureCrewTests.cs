@@ -63,6 +63,11 @@ namespace PixelStarships.Tests
             green.DealDamage(red, 1, ignoreDefense: true);
             Assert.Equal(150, red.Hp);
             red.HideDefendShield();
+            Frames(2);
+            red.ShowDefendShield();
+            Frames(6);
+            Assert.Equal((true, Vector3.one), (red.defendShield.activeSelf, red.defendShield.transform.localScale));
+            red.HideDefendShield();
             Frames(6);
             Assert.False(red.defendShield.activeSelf);
 

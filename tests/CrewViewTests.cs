@@ -158,8 +158,10 @@ namespace PixelStarships.Tests
             view.parts[1].border.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.2f);
             view.TintToWhite(false);
             Assert.All(view.parts, part => Assert.Equal((1f, Color.black), (part.GetComponent<Image>().color.a, part.border.GetComponent<Image>().color)));
+            Frames(16);
+            Assert.All(view.parts, part => Assert.Equal(Color.black, part.border.GetComponent<Image>().color));
+            Assert.Equal(1f, view.parts[2].GetComponent<CanvasGroup>().alpha);
 
-            Frames(12);
             view.FadeBlackToWhite(0.3f, 0.3f);
             Assert.Equal(0f, view.parts[0].GetComponent<Image>().color.a);
             Frames(10);
@@ -186,6 +188,8 @@ namespace PixelStarships.Tests
         [Fact]
         public void DyingTellsRoomAndShipAndExplodes()
         {
+            view.TintToWhite(true);
+            Frames(5);
             view.CharacterDie();
             Assert.DoesNotContain(view, room.characters);
             Assert.Contains(view, view.shipEntity.deadCharacters);
@@ -193,6 +197,9 @@ namespace PixelStarships.Tests
             Assert.False(view.parts[0].gameObject.activeSelf);
             Assert.False(view.IsAlive);
             Assert.Equal(2, Enumerable.Range(0, view.transform.childCount).Count(i => view.transform.GetChild(i).name.EndsWith("ExplodeAnimation")));
+            Frames(16);
+            Assert.All(view.parts, part => Assert.Equal(Color.black, part.border.GetComponent<Image>().color));
+            Assert.Equal(1f, view.parts[2].GetComponent<CanvasGroup>().alpha);
         }
 
         [Fact]
@@ -213,6 +220,8 @@ namespace PixelStarships.Tests
             ItemManager items = SingletonManager<ItemManager>.Instance;
             view.WearView(items.GetItemDesignByID(1), ItemSubType.EquipmentWeapon);
             Assert.Equal("sprite20", SpriteOf(view.parts[1].wieldItem));
+            view.WearView(null, ItemSubType.EquipmentWeapon);
+            Assert.False(view.parts[1].wieldItem.activeSelf);
             view.WearView(items.GetItemDesignByID(3), ItemSubType.EquipmentHead);
             Assert.Equal(("sprite15", "sprite16"), (SpriteOf(view.parts[0].subPart), SpriteOf(view.parts[0].subBorder)));
             view.WearView(items.GetItemDesignByID(1), ItemSubType.EquipmentHead);

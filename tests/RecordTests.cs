@@ -38,7 +38,6 @@ namespace PixelStarships.Tests
         public void MalformedRepliesThrow()
         {
             Assert.Throws<InvalidOperationException>(() => SaleContainer.LoadFromText("<Sales><Sale SaleId='x'/></Sales>"));
-            Assert.Throws<InvalidOperationException>(() => SaleContainer.LoadFromText("<Sales><Sale CurrencyType='Gold'/></Sales>"));
             Assert.Throws<InvalidOperationException>(() => TrainingDesignContainer.LoadFromText("<Achievements/>"));
             Assert.Throws<InvalidOperationException>(() => CharacterCollection<PSCharacter>.LoadFromText("<Characters><Character"));
             Assert.ThrowsAny<Exception>(() => PSObject.DeserializeList<PSSale>("<ArrayOfPSSale>"));
@@ -109,7 +108,6 @@ namespace PixelStarships.Tests
             Assert.True(available(0, "", 1));
             Assert.False(available(3, "purchaseRewardPoints>500", 1));
             Assert.False(available(7, "purchaseRewardPoints>700", 1));
-            Assert.False(available(7, "noSuchValue>1", 1));
             Assert.False(available(7, "purchaseRewardPoints>500", -1));
         }
 

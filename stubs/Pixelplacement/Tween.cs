@@ -12,9 +12,7 @@ namespace Pixelplacement
     {
         public enum LoopType
         {
-            None,
-            Loop,
-            PingPong
+            None
         }
 
         public enum TweenType
@@ -34,26 +32,26 @@ namespace Pixelplacement
         {
             Component owner = CallbackOwner(valueUpdatedCallback);
             var tween = new TweenBase { targetInstanceID = owner ? owner.transform.GetInstanceID() : 0, tweenType = TweenType.Value, owner = owner };
-            return Run(tween, duration, delay, easeCurve, loop, startCallback, completeCallback, null, startValue, endValue, (a, b, t) => a + (b - a) * t, valueUpdatedCallback);
+            return Run(tween, duration, delay, easeCurve, startCallback, completeCallback, null, startValue, endValue, (a, b, t) => a + (b - a) * t, valueUpdatedCallback);
         }
 
         public static TweenBase Value(Color startValue, Color endValue, Action<Color> valueUpdatedCallback, float duration, float delay, AnimationCurve easeCurve = null, LoopType loop = LoopType.None, Action startCallback = null, Action completeCallback = null, bool obeyTimescale = true)
         {
             Component owner = CallbackOwner(valueUpdatedCallback);
             var tween = new TweenBase { targetInstanceID = owner ? owner.transform.GetInstanceID() : 0, tweenType = TweenType.Value, owner = owner };
-            return Run(tween, duration, delay, easeCurve, loop, startCallback, completeCallback, null, startValue, endValue, Mix, valueUpdatedCallback);
+            return Run(tween, duration, delay, easeCurve, startCallback, completeCallback, null, startValue, endValue, Mix, valueUpdatedCallback);
         }
 
         public static TweenBase Color(UnityEngine.UI.Image target, Color endValue, float duration, float delay, AnimationCurve easeCurve = null, LoopType loop = LoopType.None, Action startCallback = null, Action completeCallback = null, bool obeyTimescale = true)
         {
             var tween = new TweenBase { targetInstanceID = target.GetInstanceID(), tweenType = TweenType.ImageColor, owner = target };
-            return Run(tween, duration, delay, easeCurve, loop, startCallback, completeCallback, () => target.color, target.color, endValue, Mix, value => target.color = value);
+            return Run(tween, duration, delay, easeCurve, startCallback, completeCallback, () => target.color, target.color, endValue, Mix, value => target.color = value);
         }
 
         public static TweenBase LocalScale(Transform target, Vector3 endValue, float duration, float delay, AnimationCurve easeCurve = null, LoopType loop = LoopType.None, Action startCallback = null, Action completeCallback = null, bool obeyTimescale = true)
         {
             var tween = new TweenBase { targetInstanceID = target.GetInstanceID(), tweenType = TweenType.LocalScale, owner = target };
-            return Run(tween, duration, delay, easeCurve, loop, startCallback, completeCallback, () => target.localScale, target.localScale, endValue, (a, b, t) => a + (b - a) * t, value => target.localScale = value);
+            return Run(tween, duration, delay, easeCurve, startCallback, completeCallback, () => target.localScale, target.localScale, endValue, (a, b, t) => a + (b - a) * t, value => target.localScale = value);
         }
 
         public static void Stop(int targetInstanceID, TweenType tweenType) => running.FindAll(t => t.targetInstanceID == targetInstanceID && t.tweenType == tweenType).ForEach(t => t.Stop());
@@ -79,13 +77,16 @@ namespace Pixelplacement
             }
         }
 
-        static TweenBase Run<T>(TweenBase tween, float duration, float delay, AnimationCurve curve, LoopType loop, Action onStart, Action onComplete, Func<T> read, T start, T end, Func<T, T, float, T> mix, Action<T> write)
+        static TweenBase Run<T>(TweenBase tween, float duration, float delay, AnimationCurve curve, Action onStart, Action onComplete, Func<T> read, T start, T end, Func<T, T, float, T> mix, Action<T> write)
         {
             T from = start, to = end;
-            (tween.duration, tween.delay, tween.curve, tween.loop, tween.startCallback, tween.completeCallback) = (duration, delay, curve, loop, onStart, onComplete);
+            (tween.duration, tween.delay, tween.curve, tween.startCallback, tween.completeCallback) = (duration, delay, curve, onStart, onComplete);
             tween.begin = read is null ? null : () => from = read();
             tween.apply = t => write(t == 1f ? to : mix(from, to, t));
-            tween.swap = () => (from, to) = (to, from);
+            if (tween.tweenType != TweenType.Value && delay <= 0f)
+            {
+                Stop(tween.targetInstanceID, tween.tweenType);
+            }
             running.Add(tween);
             return tween;
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Pixelplacement tween library's TweenBase (Pixelplacement.TweenSystem): one running tween, its timing, curve, loop and callbacks.
+// Stand-in for the Pixelplacement tween library's TweenBase (Pixelplacement.TweenSystem): one running tween, its timing, curve and callbacks.
 using System;
 using UnityEngine;
 
@@ -12,17 +12,15 @@ namespace Pixelplacement.TweenSystem
         internal float duration;
         internal float delay;
         internal AnimationCurve curve;
-        internal Tween.LoopType loop;
         internal Action startCallback;
         internal Action completeCallback;
         internal Action begin;
         internal Action<float> apply;
-        internal Action swap;
         double clock;
         bool started;
         bool stopped;
 
-        public void Stop()
+        internal void Stop()
         {
             stopped = true;
             Tween.running.Remove(this);
@@ -56,17 +54,8 @@ namespace Pixelplacement.TweenSystem
                 return false;
             }
             apply(1f);
-            if (loop == Tween.LoopType.None)
-            {
-                completeCallback?.Invoke();
-                return true;
-            }
-            if (loop == Tween.LoopType.PingPong)
-            {
-                swap();
-            }
-            clock = delay;
-            return false;
+            completeCallback?.Invoke();
+            return true;
         }
     }
 }

@@ -9,8 +9,8 @@ namespace UnityEngine
 {
     public class Texture2D(int width, int height) : Object
     {
-        public int width { get; } = width;
-        public int height { get; } = height;
+        internal int width { get; } = width;
+        internal int height { get; } = height;
     }
 
     public class Sprite : Object
@@ -20,9 +20,8 @@ namespace UnityEngine
         }
 
         public Rect rect { get; private set; }
-        public Texture2D texture { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
     }
 
     public class AudioClip : Object
@@ -40,8 +39,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Component
     {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class CanvasGroup : Component
@@ -126,11 +123,7 @@ namespace UnityEngine
                 }
                 else if (file != null)
                 {
-                    byte[] data = File.ReadAllBytes(file);
-                    bool png = data.Length >= 24 && data.AsSpan(0, 8).SequenceEqual(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
-                    int width = png ? data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19] : 0;
-                    int height = png ? data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23] : 0;
-                    found = Sprite.Create(new Texture2D(width, height), new Rect(0f, 0f, width, height), new Vector2(0.5f, 0.5f));
+                    found = Sprite.Create(new Texture2D(0, 0), new Rect(), new Vector2(0.5f, 0.5f));
                     found.name = stem;
                 }
             }

@@ -37,11 +37,11 @@ namespace UnityEngine
                     Send(behaviour, "Update");
                 }
             }
+            Pixelplacement.Tween.Step();
             foreach (Coroutine coroutine in behaviours.SelectMany(b => b.coroutines.ToArray()).ToArray())
             {
                 coroutine.Step();
             }
-            Pixelplacement.Tween.Step();
             while (pendingDestroys.Count > 0)
             {
                 Object[] batch = pendingDestroys.ToArray();

@@ -26,7 +26,10 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(string methodName) => coroutines.FindAll(c => c.name == methodName).ForEach(c => c.Stop());
+        public void StopCoroutine(string methodName)
+        {
+            // A name stops only routines started by that name; every routine here is started from an IEnumerator.
+        }
 
         public void StopCoroutine(Coroutine routine)
         {
@@ -65,10 +68,8 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly string name;
-        internal bool done;
+        bool done;
         readonly Stack<IEnumerator> routines = new Stack<IEnumerator>();
-        object waitingOn;
         double resumeAt;
         int yieldFrame;
 
@@ -76,9 +77,6 @@ namespace UnityEngine
         {
             owner = behaviour;
             routines.Push(routine);
-            string typeName = routine.GetType().Name;
-            int close = typeName.IndexOf('>');
-            name = typeName.StartsWith('<') && close > 1 ? typeName[1..close] : typeName;
         }
 
         internal void Stop()
@@ -89,7 +87,7 @@ namespace UnityEngine
 
         internal void Step()
         {
-            bool waiting = EngineHost.frameCount <= yieldFrame || EngineHost.time + 1e-6 < resumeAt || waitingOn is Coroutine { done: false };
+            bool waiting = EngineHost.frameCount <= yieldFrame || EngineHost.time + 1e-6 < resumeAt;
             if (!done && !waiting)
             {
                 Run();
@@ -130,9 +128,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    waitingOn = current.Current;
                     yieldFrame = EngineHost.frameCount;
-                    resumeAt = waitingOn is WaitForSeconds wait ? EngineHost.time + wait.duration : 0;
+                    resumeAt = current.Current is WaitForSeconds wait ? EngineHost.time + wait.duration : 0;
                     return;
                 }
             }

@@ -26,8 +26,6 @@ namespace UnityEngine
             }
         }
 
-        public static Object Instantiate(Object original, Transform parent) => Instantiate<Object>(original, parent);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (!original)
@@ -170,8 +168,6 @@ namespace UnityEngine
 
         public Transform transform { get; internal set; }
 
-        public GameObject gameObject => this;
-
         public bool activeSelf => active;
 
         public bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
@@ -247,6 +243,6 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
+        internal bool enabled { get; set; } = true;
     }
 }

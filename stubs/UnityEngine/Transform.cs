@@ -42,7 +42,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 lossyScale => parentT is null ? localScale : Scale(parentT.lossyScale, localScale);
+        internal Vector3 lossyScale => parentT is null ? localScale : Scale(parentT.lossyScale, localScale);
 
         public Vector3 position
         {

@@ -9,14 +9,10 @@ namespace UnityEngine
         public float x = x;
         public float y = y;
 
-        public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
-
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static bool operator ==(Vector2 a, Vector2 b) => (a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) < 1e-10f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
         public override bool Equals(object other) => other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
         public override int GetHashCode() => HashCode.Combine(x, y);
@@ -121,17 +117,22 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
     }
 
-    public struct Keyframe(float time, float value)
+    internal struct Keyframe(float time, float value)
     {
-        public float time = time;
-        public float value = value;
+        internal float time = time;
+        internal float value = value;
     }
 
-    public class AnimationCurve(params Keyframe[] keys)
+    public class AnimationCurve
     {
-        readonly Keyframe[] points = (keys ?? []).OrderBy(k => k.time).ToArray();
+        readonly Keyframe[] points;
 
-        public float Evaluate(float time)
+        internal AnimationCurve(params Keyframe[] keys)
+        {
+            points = keys.OrderBy(k => k.time).ToArray();
+        }
+
+        internal float Evaluate(float time)
         {
             int next = Array.FindIndex(points, k => k.time >= time);
             if (next <= 0)
