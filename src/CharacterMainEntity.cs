@@ -45,8 +45,8 @@ namespace PixelStarships
                 else if (!Character.DeploymentExpired || Character.IsDonated)
                 {
                     StartDonationTimer();
-                    // Subscribed on every enable but only removed in OnDestroy, so re-enabling
-                    // adds the handler again.
+                    // Removed first so that re-enabling keeps one handler; OnDestroy removes it.
+                    SingletonManager<AllianceManager>.Instance.leaveAllianceDelegate -= ForceDonationExpire;
                     SingletonManager<AllianceManager>.Instance.leaveAllianceDelegate += ForceDonationExpire;
                 }
             }

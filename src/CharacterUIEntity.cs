@@ -175,7 +175,8 @@ namespace PixelStarships
                 if (!this.Character.DeploymentExpired || this.Character.IsDonated)
                 {
                     StartDonationTimer();
-                    // This handler is removed again in OnDestroy.
+                    // Removed first so that re-enabling keeps one handler; OnDestroy removes it.
+                    SingletonManager<AllianceManager>.Instance.leaveAllianceDelegate -= new AllianceManager.LeaveAllianceDelegate(ForceDonationExpire);
                     SingletonManager<AllianceManager>.Instance.leaveAllianceDelegate += new AllianceManager.LeaveAllianceDelegate(ForceDonationExpire);
                 }
             }

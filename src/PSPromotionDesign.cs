@@ -110,7 +110,7 @@ namespace PixelStarships
 			get
 			{
 				int requiredPromotionPoints = 0;
-				if (RequirementString.Length>0 && RequirementString.Contains ("purchaseRewardPoints"))
+				if (!string.IsNullOrEmpty (RequirementString) && RequirementString.Contains ("purchaseRewardPoints"))
 				{
 					string[] array = RequirementString.Split ('>');
 					// Takes the text after the last '>'. "purchaseRewardPoints>500" gives 500,

@@ -267,11 +267,14 @@ namespace PixelStarships.Tests
             TempSingleton<MainSceneUIManager>.Instance.crewPanelText = new GameObject("Crew", typeof(Text)).GetComponent<Text>();
             Frames(1);
             Assert.True(donatedView.notification.activeSelf);
+            donatedView.gameObject.SetActive(false);
+            donatedView.gameObject.SetActive(true);
             SingletonManager<AllianceManager>.Instance.LeaveAlliance();
             Frames(1);
             Assert.True(donatedView == null);
             Assert.Empty(donatedRoom.characters);
             Assert.Equal("2", TempSingleton<MainSceneUIManager>.Instance.crewPanelText.text);
+            Assert.Null(SingletonManager<AllianceManager>.Instance.leaveAllianceDelegate);
         }
 
         [Fact]

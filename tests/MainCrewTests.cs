@@ -21,12 +21,18 @@ namespace PixelStarships.Tests
             Assert.True(egg.IsAvailable);
             Assert.Equal((false, true), (crew.notification.activeSelf, crew.parts[0].gameObject.activeSelf));
 
+            egg.IsDonated = true;
+            crew.gameObject.SetActive(false);
+            crew.gameObject.SetActive(true);
+            crew.gameObject.SetActive(false);
+            crew.gameObject.SetActive(true);
             crew.RemoveDonatedCrew(true);
             Frames(1);
             Assert.DoesNotContain(egg, ship.PSMainCharacters);
             Assert.Empty(room.characters);
             Assert.True(crew == null);
             Assert.Equal("1", TempSingleton<MainSceneUIManager>.Instance.crewPanelText.text);
+            Assert.Null(SingletonManager<AllianceManager>.Instance.leaveAllianceDelegate);
         }
 
         [Fact]

@@ -93,6 +93,7 @@ namespace PixelStarships.Tests
             promotion.RewardString = null;
             Assert.Empty(promotion.Rewards);
             Assert.Equal(0, new PSPromotionDesign { RequirementString = "purchaseRewardPoints>=500" }.RequiredPromotionPoints);
+            Assert.Equal(0, PSObject.Deserialize<PSPromotionDesign>("<PSPromotionDesign/>").RequiredPromotionPoints);
         }
 
         [Fact]
