@@ -709,12 +709,12 @@ namespace PixelStarships
             // reapplied.
             if (!this.IsAlive)
             {
-                int num3 = 0;
-                int num4 = 1;
-                this.parts[num4].active = false;
-                this.parts[num4].SetState(false);
-                this.parts[num3].active = false;
-                this.parts[num3].SetState(false);
+                int head = 0;
+                int body = 1;
+                this.parts[body].active = false;
+                this.parts[body].SetState(false);
+                this.parts[head].active = false;
+                this.parts[head].SetState(false);
             }
         }
 
@@ -776,9 +776,9 @@ namespace PixelStarships
             this.GetComponent<CanvasGroup>().blocksRaycasts = false;
             this.GetComponent<CanvasGroup>().interactable = false;
             this.superPowerIcon.SetActive(false);
-            int body = 0;
-            int leg = 1;
-            int head = 2;
+            int head = 0;
+            int body = 1;
+            int leg = 2;
             this.StopAllPartAnimations();
             tinting = false;
             StopCoroutine("TintAnimation");
@@ -794,32 +794,32 @@ namespace PixelStarships
             // one loses only parts[2].
             if (this.Character.IsAvailable)
             {
-                this.parts[leg].active = false;
-                this.parts[leg].SetState(false);
-                if (fullFxAnimation)
-                {
-                    GameObject gameObject = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
-                        animation, "AnimationObject", this.parts[leg].gameObject.transform.position, base.transform, false, true, null);
-                    gameObject.name = "BodyExplodeAnimation";
-                }
                 this.parts[body].active = false;
                 this.parts[body].SetState(false);
                 if (fullFxAnimation)
                 {
-                    GameObject gameObject2 = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
+                    GameObject bodyExplodeAnimation = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
                         animation, "AnimationObject", this.parts[body].gameObject.transform.position, base.transform, false, true, null);
-                    gameObject2.name = "HeadExplodeAnimation";
+                    bodyExplodeAnimation.name = "BodyExplodeAnimation";
                 }
-            }
-            else
-            {
                 this.parts[head].active = false;
                 this.parts[head].SetState(false);
                 if (fullFxAnimation)
                 {
-                    GameObject gameObject3 = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
+                    GameObject headExplodeAnimation = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
                         animation, "AnimationObject", this.parts[head].gameObject.transform.position, base.transform, false, true, null);
-                    gameObject3.name = "LegExplodeAnimation";
+                    headExplodeAnimation.name = "HeadExplodeAnimation";
+                }
+            }
+            else
+            {
+                this.parts[leg].active = false;
+                this.parts[leg].SetState(false);
+                if (fullFxAnimation)
+                {
+                    GameObject legExplodeAnimation = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
+                        animation, "AnimationObject", this.parts[leg].gameObject.transform.position, base.transform, false, true, null);
+                    legExplodeAnimation.name = "LegExplodeAnimation";
                 }
             }
             if (this.shipEntity != null)
@@ -828,7 +828,7 @@ namespace PixelStarships
             }
             this.IsAlive = false;
             // parts[2] is marked inactive in both branches.
-            this.parts[head].active = false;
+            this.parts[leg].active = false;
             this.barFrame.SetActive(false);
             // Clearing the path stops any further movement.
             this.path = null;
