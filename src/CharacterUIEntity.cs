@@ -75,37 +75,36 @@ namespace PixelStarships
 
         protected override void UpdateCharacterStatusAnim()
         {
-            var _characterStatus = this.Character.characterStatus;
             // Each handled status stops the running animations before switching sprite sets. Any
             // other status leaves the current animation as it is.
-            switch (_characterStatus)
+            switch (this.Character.characterStatus)
             {
                 case CharacterStatus.Stand:
                 case CharacterStatus.Lift:
                     {
                         this.StopAllPartAnimations();
-                        for (int num = 0; num < this.parts.Length; ++num)
+                        for (int i = 0; i < this.parts.Length; ++i)
                         {
-                            this.parts[num].ShowStandard();
-                            this.parts[num].AnimatePartForever();
+                            this.parts[i].ShowStandard();
+                            this.parts[i].AnimatePartForever();
                         }
                         return;
                     }
                 case CharacterStatus.Move:
                     this.StopAllPartAnimations();
-                    for (int num = 0; num < this.parts.Length; ++num)
+                    for (int i = 0; i < this.parts.Length; ++i)
                     {
-                        this.parts[num].ShowWalk();
-                        this.parts[num].AnimatePartForever();
+                        this.parts[i].ShowWalk();
+                        this.parts[i].AnimatePartForever();
                     }
                     return;
                 case CharacterStatus.Attack:
                 case CharacterStatus.Action:
                     this.StopAllPartAnimations();
-                    for (int num = 0; num < this.parts.Length; ++num)
+                    for (int i = 0; i < this.parts.Length; ++i)
                     {
-                        this.parts[num].ShowAction();
-                        this.parts[num].AnimatePartForever();
+                        this.parts[i].ShowAction();
+                        this.parts[i].AnimatePartForever();
                     }
                     return;
             }
@@ -142,10 +141,8 @@ namespace PixelStarships
                 return;
             }
 
-            CharacterPartObject[] array = this.parts;
-            for (int i = 0; i < array.Length; i++)
+            foreach (CharacterPartObject characterPartObject in this.parts)
             {
-                CharacterPartObject characterPartObject = array[i];
                 characterPartObject.SetState(!state);
             }
             if (this.mergeImage != null)
@@ -165,7 +162,6 @@ namespace PixelStarships
         {
             if (this.Character != null)
             {
-                PSBattle currentBattle = SingletonManager<BattleManager>.Instance.currentBattle;
                 // An unavailable character shows the merge timer instead of the donation timer.
                 if (!this.Character.IsAvailable)
                 {
@@ -198,10 +194,8 @@ namespace PixelStarships
             {
                 this.accessory.GetComponent<Button>().interactable = state;
             }
-            CharacterPartObject[] array = this.parts;
-            for (int i = 0; i < array.Length; i++)
+            foreach (CharacterPartObject characterPartObject in this.parts)
             {
-                CharacterPartObject characterPartObject = array[i];
                 if (characterPartObject.gameObject.activeInHierarchy)
                 {
                     characterPartObject.GetComponent<Button>().interactable = state;
@@ -269,11 +263,11 @@ namespace PixelStarships
             if (this.InBattle)
             {
                 this.SetBarState(true);
-                double num = this.Hp / 100d;
+                double shownHp = this.Hp / 100d;
                 // The bar shows Hp divided by 100. Below 0.1 it shows up to three decimals, so Hp
                 // 5 shows "0.05". Otherwise it shows one decimal, so Hp 1234 shows "12.3" and Hp
                 // 50 shows ".5".
-                this.barText.GetComponent<Text>().text = string.Format((num < 0.1d) ? "{0:0.00#}" : "{0:##.0}", num);
+                this.barText.GetComponent<Text>().text = string.Format((shownHp < 0.1d) ? "{0:0.00#}" : "{0:##.0}", shownHp);
                 this.bar.GetComponent<Image>().fillAmount = (float)(this.Hp / this.Character.MaxHp);
             }
             else
@@ -359,19 +353,19 @@ namespace PixelStarships
 
         public override void ResizeGameObject()
         {
-            float num = 0f;
-            float y = 0f;
+            float newWidth = 0f;
+            float newHeight = 0f;
             for (int i = 0; i < this.parts.Length; i++)
             {
-                if (this.parts[i].gameObject.GetComponent<RectTransform>().rect.width > num)
+                if (this.parts[i].gameObject.GetComponent<RectTransform>().rect.width > newWidth)
                 {
-                    num = this.parts[i].gameObject.GetComponent<RectTransform>().rect.width;
+                    newWidth = this.parts[i].gameObject.GetComponent<RectTransform>().rect.width;
                 }
-                y += this.parts[i].gameObject.GetComponent<RectTransform>().rect.height;
+                newHeight += this.parts[i].gameObject.GetComponent<RectTransform>().rect.height;
             }
             // Parts are stacked vertically: the container is as wide as the widest part and as
             // tall as all the parts together.
-            this.container.GetComponent<RectTransform>().sizeDelta = new Vector2(num, y);
+            this.container.GetComponent<RectTransform>().sizeDelta = new Vector2(newWidth, newHeight);
         }
 
         public override IEnumerator BeginWanderCoroutine()
@@ -393,7 +387,6 @@ namespace PixelStarships
                 if (intervalTimer <= 0f && CurrentRoom != null)
                 {
                     GameObject room = CurrentRoom.gameObject;
-                    Rect room_rect = room.GetComponent<RectTransform>().rect;
                     parts[2].active = true;
 
                     float X = 0f;
@@ -457,8 +450,8 @@ namespace PixelStarships
             parts[2].gameObject.transform.localScale = scaleV3;
             parts[2].border.transform.localScale = scaleV3;
             // The accessory is always placed on the side opposite the scale's sign.
-            float num = (scale < 0f) ? 1f : -1f;
-            accessory.GetComponent<CharacterAccessoryAnimator>().SetSide(num);
+            float side = (scale < 0f) ? 1f : -1f;
+            accessory.GetComponent<CharacterAccessoryAnimator>().SetSide(side);
         }
 
         public override void SetBorderState(bool state)
@@ -667,10 +660,8 @@ namespace PixelStarships
 
         public override void ApplyGroupColor()
         {
-            CharacterPartObject[] array = this.parts;
-            for (int i = 0; i < array.Length; i++)
+            foreach (CharacterPartObject characterPartObject in this.parts)
             {
-                CharacterPartObject characterPartObject = array[i];
                 Image imagePart = characterPartObject.border.GetComponent<Image>();
                 Image subImagePart = characterPartObject.subBorder.GetComponent<Image>();
                 // Border colour values not listed here leave the current border colour unchanged.
@@ -1036,17 +1027,16 @@ namespace PixelStarships
             }
             else
             {
-                int num = 0;
                 // Fatigue wears off by one point per whole hour since TrainingEndDate and is
                 // clamped to 0..100. For example, Fatigue 50 with 12 hours elapsed gives 38, and a
                 // fatigue of 0 hides the bubble.
-                num = Mathf.Clamp(this.Character.Fatigue - (int)(Singleton<SharedManager>.Instance.CurrentTime() - this.Character.TrainingEndDate).TotalHours, 0, 100);
-                this.bubbleFrame.SetActive(num > 0);
+                int fatigue = Mathf.Clamp(this.Character.Fatigue - (int)(Singleton<SharedManager>.Instance.CurrentTime() - this.Character.TrainingEndDate).TotalHours, 0, 100);
+                this.bubbleFrame.SetActive(fatigue > 0);
                 // Fatigue is shown in ten-point steps, rounded up. For example, 38 becomes 4 and
                 // 100 becomes 10.
-                int num2 = Mathf.CeilToInt((float)num / 10f);
+                int fatigueStep = Mathf.CeilToInt(fatigue / 10f);
                 // Sprite keys use two digits, so 4 becomes "04" and 10 stays "10".
-                string spriteName = (num2 >= 10) ? num2.ToString() : ("0" + num2.ToString());
+                string spriteName = (fatigueStep >= 10) ? fatigueStep.ToString() : ("0" + fatigueStep.ToString());
                 SpriteDesign spriteByKey = SingletonManager<SpriteManager>.Instance.GetSpriteByKey("Character_fatigue_emoji_" + spriteName);
                 Singleton<SharedManager>.Instance.SetImageWithUnitySprite(this.bubbleIcon, spriteByKey, false);
             }
