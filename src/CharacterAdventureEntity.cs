@@ -445,7 +445,7 @@ namespace PixelStarships
 
             // Explosions and the death sound are skipped only in BattleScene while frame skipping
             // is on.
-            var sceneContext = SceneManager.GetActiveScene().name != "BattleScene" || !SingletonManager<BattleManager>.Instance.frameSkipping;
+            var fullFxAnimation = SceneManager.GetActiveScene().name != "BattleScene" || !SingletonManager<BattleManager>.Instance.frameSkipping;
 
             PSAnimation animation = SingletonManager<AnimationManager>.Instance.GetAnimationByKey("CrewDeath");
 
@@ -457,7 +457,7 @@ namespace PixelStarships
                 parts[body].SetState(false);
                 if (animation != null)
                 {
-                    if (sceneContext)
+                    if (fullFxAnimation)
                     {
                         var bodyExplodeAnimation = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
                         animation, //animation
@@ -473,7 +473,7 @@ namespace PixelStarships
 
                 if (animation != null)
                 {
-                    if (sceneContext)
+                    if (fullFxAnimation)
                     {
                         var headExplodeAnimation = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
                         animation, //animation
@@ -492,7 +492,7 @@ namespace PixelStarships
 
                 if (animation != null)
                 {
-                    if (sceneContext)
+                    if (fullFxAnimation)
                     {
                         var legExplodeAnimation = SingletonManager<AnimationManager>.Instance.CreateAnimationObject(
                         animation, //animation
@@ -513,7 +513,7 @@ namespace PixelStarships
             parts[leg].active = false;
             barFrame.SetActive(false);
 
-            if (sceneContext)
+            if (fullFxAnimation)
             {
                 SingletonManager<SoundManager>.Instance.PlaySound("CharacterExplosion.wav",
                     gameObject.transform.position);
@@ -753,7 +753,7 @@ namespace PixelStarships
                 uiParticleSystem.particleSprite = sprite;
                 newParticle.transform.localScale = Vector3.one;
                 // Particles spread 5 units past each half-width and ±5 vertically.
-                float randomX = (float)Width / 2 + 5;
+                float randomX = Width / 2 + 5;
                 Vector3 spawnPosition = new
                     Vector3(UnityEngine.Random.Range(-randomX, randomX), UnityEngine.Random.Range(-5f, 5f), 0);
                 newParticle.transform.localPosition = spawnPosition;
