@@ -37,7 +37,6 @@ namespace PixelStarships
         {
             if (Character != null)
             {
-                var currentBattle = SingletonManager<BattleManager>.Instance.currentBattle;
                 if (!Character.IsAvailable)
                 {
                     StartMergeTimer();
@@ -80,8 +79,8 @@ namespace PixelStarships
                 // The pet object is created once and reused on later equips; only its design and
                 // sprite change.
                 if (pet == null) {
-                    var gameObject = UnityEngine.Resources.Load("PetEntities/PetMainEntity");
-                    pet = Instantiate(gameObject, transform.parent) as UnityEngine.GameObject;
+                    var prefab = UnityEngine.Resources.Load("PetEntities/PetMainEntity");
+                    pet = Instantiate(prefab, transform.parent) as UnityEngine.GameObject;
                     pet.transform.localScale = new UnityEngine.Vector3(0.6f,0.6f,1f);
                     pet.transform.position = transform.position;
                     petEntity = pet.GetComponent<PixelStarships.PetEntities.PetMainEntity>();                    
@@ -99,9 +98,9 @@ namespace PixelStarships
             }
         }
         private UnityEngine.Vector2 GivePetCharPos() {
-            var v = gameObject.transform.position;
+            var position = gameObject.transform.position;
             // The pet targets half a grid cell below the character's position.
-            return new UnityEngine.Vector2(v.x,(float)(gameObject.transform.position.y - (Grid.GRID_WIDTH / 2.0)));
+            return new UnityEngine.Vector2(position.x,(float)(position.y - (Grid.GRID_WIDTH / 2.0)));
         }
 
         public override void BeginWander() {
