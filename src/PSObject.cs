@@ -48,15 +48,11 @@ namespace PixelStarships
 
 		public static T Deserialize<T> (string inputString) where T : PSObject
 		{
-			XmlSerializerNamespaces xmlSerializerNamespaces = new XmlSerializerNamespaces ();
-			xmlSerializerNamespaces.Add (string.Empty, string.Empty);
-
 			XmlSerializer serializer = new XmlSerializer (typeof(T), string.Empty);
 			XmlTextReader textReader = new XmlTextReader (new StringReader (inputString));
 			// With no resolver, no external DTD or entity is fetched while reading.
 			textReader.XmlResolver = null;
-			T obj = (T)serializer.Deserialize (textReader);
-			return obj;
+			return (T)serializer.Deserialize (textReader);
 		}
 
 		public static List<T> DeserializeList<T> (string inputString) where T : PSObject

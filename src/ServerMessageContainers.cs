@@ -50,8 +50,7 @@ namespace PixelStarships
         {
             var serializer = new XmlSerializer(typeof(ResearchContainer));
             var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
-            var container = serializer.Deserialize(XmlReader.Create(new System.IO.StringReader(text), settings)) as ResearchContainer;
-            return container;
+            return serializer.Deserialize(XmlReader.Create(new System.IO.StringReader(text), settings)) as ResearchContainer;
         }
     }
 
