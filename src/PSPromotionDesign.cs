@@ -12,8 +12,8 @@ namespace PixelStarships
 	public class PSPromotionDesign: PSObject
 	{
 		[NonSerialized][XmlIgnore]public SpriteDesign _iconSprite;
-		[NonSerialized][XmlIgnore]public SpriteDesign _spriteId;
-		[NonSerialized][XmlIgnore]public SpriteDesign _backgroundSpriteId;
+		[NonSerialized][XmlIgnore]public SpriteDesign _sprite;
+		[NonSerialized][XmlIgnore]public SpriteDesign _backgroundSprite;
 		[NonSerialized][XmlIgnore]public string _rewardString;
 		[NonSerialized]private DateTime _fromDate;
 		[NonSerialized]private DateTime _toDate;
@@ -84,11 +84,11 @@ namespace PixelStarships
 		{
 			get 
 			{
-				if (_spriteId == null || SpriteId != _spriteId.SpriteId)
+				if (_sprite == null || SpriteId != _sprite.SpriteId)
 				{
-					_spriteId = SingletonManager<SpriteManager>.Instance.GetSpriteById(SpriteId);
+					_sprite = SingletonManager<SpriteManager>.Instance.GetSpriteById(SpriteId);
 				}
-				return _spriteId;
+				return _sprite;
 			}
 		}
 
@@ -97,11 +97,11 @@ namespace PixelStarships
 		{
 			get 
 			{
-				if (_backgroundSpriteId == null || BackgroundSpriteId != _backgroundSpriteId.SpriteId)
+				if (_backgroundSprite == null || BackgroundSpriteId != _backgroundSprite.SpriteId)
 				{
-					_backgroundSpriteId =  SingletonManager<SpriteManager>.Instance.GetSpriteById(BackgroundSpriteId);
+					_backgroundSprite =  SingletonManager<SpriteManager>.Instance.GetSpriteById(BackgroundSpriteId);
 				}
-				return _backgroundSpriteId;
+				return _backgroundSprite;
 			}
 		}
 
@@ -112,11 +112,11 @@ namespace PixelStarships
 				int requiredPromotionPoints = 0;
 				if (!string.IsNullOrEmpty (RequirementString) && RequirementString.Contains ("purchaseRewardPoints"))
 				{
-					string[] array = RequirementString.Split ('>');
+					string[] requirementParts = RequirementString.Split ('>');
 					// Takes the text after the last '>'. "purchaseRewardPoints>500" gives 500,
 					// while "purchaseRewardPoints>=500" leaves "=500", which fails to parse and
 					// gives 0.
-					Int32.TryParse (array.Last (), out requiredPromotionPoints);
+					Int32.TryParse (requirementParts.Last (), out requiredPromotionPoints);
 				}
 				return requiredPromotionPoints;
 			}
